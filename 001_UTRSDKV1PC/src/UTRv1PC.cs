@@ -335,6 +335,66 @@ namespace UTRSDKV1PC
     {
         UTRS01 = 0x04,
     }
+    /// <summary>
+    /// シリアル通信のフロー制御
+    /// </summary>
+    public enum RFID_FlowControl : byte
+    {
+        NONE = 0x00,
+        RTSCTS = 0x01,
+    }
+    /// <summary>
+    /// 通信速度(ActionModeOption の2ビット)
+    /// </summary>
+    public enum RFID_BaudRate : byte
+    {
+        BaudRate115200 = 0x00,
+    }
+    /// <summary>
+    /// アンテナ切り替え方式(2ビット)
+    /// </summary>
+    public enum RFID_AntennaSwitching : byte
+    {
+        NoControl = 0x00,
+    }
+    /// <summary>
+    /// 周波数チャンネル番号
+    /// </summary>
+    public enum RFID_FrequencyChannel : byte
+    {
+        Ch26 = 26,
+    }
+    /// <summary>
+    /// 構内無線局規格の使用チャンネル(周波数パラメータ1バイト目のビット0～5)
+    /// </summary>
+    public enum RFID_FrequencyChannelKounai : byte
+    {
+        ChNone = 0x00,
+    }
+    /// <summary>
+    /// 特小規格の使用チャンネル(1バイト目のビット6～7と2バイト目のビット0～4)
+    /// </summary>
+    public enum RFID_FrequencyChannelTokushou : byte
+    {
+        ChALL = 0xDF,
+    }
+    /// <summary>
+    /// アクティブ規格の使用チャンネル(2バイト目のビット5～7と3バイト目のビット0～1)
+    /// </summary>
+    public enum RFID_FrequencyChannelActive : byte
+    {
+        ChNone = 0x00,
+    }
+    /// <summary>
+    /// 周波数スキャンモード(2ビット)
+    /// </summary>
+    public enum RFID_FrequencyScanMode : byte
+    {
+        CarrierSensePriority = 0x00,
+    }
+}
+namespace UTRSDKV1PC.Util
+{
 }
 namespace UTRSDKV1PC._internal
 {
