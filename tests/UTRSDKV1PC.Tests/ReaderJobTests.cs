@@ -347,15 +347,14 @@ public class ReaderJobTests : ReaderTestBase
         };
         for (int i = 0; i < calls.Length; i++)
         {
-            yield return new object[] { i, calls[i], banks[i, 0], banks[i, 1], banks[i, 2], banks[i, 3] };
+            yield return new object[] { calls[i], banks[i, 0], banks[i, 1], banks[i, 2], banks[i, 3] };
         }
     }
 
     [Theory]
     [MemberData(nameof(LockCases))]
-    public void J20_LockedBankRefusesWrites(int overload, Func<RFIDControl, int> lockCall, UHF_MemBank locked, uint word, UHF_MemBank open, uint openWord)
+    public void J20_LockedBankRefusesWrites(Func<RFIDControl, int> lockCall, UHF_MemBank locked, uint word, UHF_MemBank open, uint openWord)
     {
-        Assert.True(overload >= 0);
         // A tag access password that the reader's (still zero) one does not match.
         Assert.Equal(0, Rfid.UHF_BlockWrite(UHF_MemBank.Reserved, false, 2, 2, new byte[] { 1, 2, 3, 4 }));
         Assert.Equal(0, lockCall(Rfid));
