@@ -660,8 +660,8 @@ namespace UTRSDKV1PC
 		{
 			try
 			{
-				// An IP literal is used directly. Otherwise the first address DNS returns is
-				// taken, which may be IPv6, and an empty result throws.
+				// An IP literal is used directly. Otherwise the first IPv4 address DNS returns is
+				// taken, since the socket is IPv4; a name without one throws.
 				RemoteHost = remoteHost;
 				IPAddress IP;
 
@@ -670,7 +670,7 @@ namespace UTRSDKV1PC
 				if (!System.Net.IPAddress.TryParse(remoteHost, out IP))
 				{
 					// ホスト名をIPアドレスに解決する
-					IP = Dns.GetHostEntry(remoteHost).AddressList[0];
+					IP = Array.Find(Dns.GetHostEntry(remoteHost).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork);
 				}
 
 				return Connect(IP, remotePort);

@@ -125,6 +125,8 @@ namespace UTRSDKV1PC._internal.socketmodule
             // keep the process alive.
             chkReadBufferThread = new Thread(chkReadBufferMethoad);
             chkReadBufferThread.IsBackground = true;
+            // Set before the thread starts, so a Dispose that comes first still stops it.
+            chkReadBufferRunning = true;
             // スレッドを開始する
             chkReadBufferThread.Start();
         }
@@ -242,6 +244,9 @@ namespace UTRSDKV1PC._internal.socketmodule
             m_socket.SendTimeout = WriteTimeout;
             m_socket.ReceiveTimeout = ReadTimeout;
 
+            // Reset before the attempt, so that the wait below is for this attempt's callback and
+            // not for a signal left by an earlier, timed-out one.
+            connectDone.Reset();
             // BeginConnectメソッドで、リモートホストへの接続を開始。
             IAsyncResult asyncResult = m_socket.BeginConnect(endPoint, new AsyncCallback(ConnectCallback), m_socket);
 
@@ -252,19 +257,25 @@ namespace UTRSDKV1PC._internal.socketmodule
             //ソケットの接続時間を待つ
             connectDone.WaitOne((int)SocketConnTimeout, false);
 
-            // Reset so that a later Connect or PassiveOpen waits for its own callback, not for
-            // this one's signal.
-            connectDone.Reset();
             // Only a timeout gives false here. A refused or failed attempt still counts as
             // completed, and EndConnect then throws a SocketException that the public Connect
-            // passes on to the caller.
+            // passes on to the caller. Either way the socket is closed.
             if (asyncResult.IsCompleted == false)
             {
+                m_socket.Close();
                 return (false);
             }
 
-            // 非同期の接続要求を終了
-            m_socket.EndConnect(asyncResult);
+            try
+            {
+                // 非同期の接続要求を終了
+                m_socket.EndConnect(asyncResult);
+            }
+            catch
+            {
+                m_socket.Close();
+                throw;
+            }
             m_RemoteEndPoint = (IPEndPoint)m_socket.RemoteEndPoint;
             return (true);
         }
@@ -283,8 +294,8 @@ namespace UTRSDKV1PC._internal.socketmodule
         {
             try
             {
-                // HOST名を取得して先頭のIPを使用
-                IPEndPoint localEP = new IPEndPoint(Dns.GetHostEntry(Dns.GetHostName()).AddressList[0], tcpPortNo);
+                // HOST名を取得して先頭のIPv4アドレスを使用(ソケットはIPv4)
+                IPEndPoint localEP = new IPEndPoint(Array.Find(Dns.GetHostEntry(Dns.GetHostName()).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork), tcpPortNo);
                 bool bRet = PassiveOpen(localEP);
                 return (bRet);
             }
@@ -323,16 +334,16 @@ namespace UTRSDKV1PC._internal.socketmodule
             // クライアントから接続要求を受け付ける
             IAsyncResult asyncResult = m_wrksock.BeginAccept(new AsyncCallback(AcceptCallback), m_wrksock);
 
-            // Waits at most SocketConnTimeout ms for a client; with the default that is 10
-            // seconds.
-            connectDone.WaitOne((int)SocketConnTimeout,false);
-
-            if (asyncResult.IsCompleted == false)
+            // Waits at most SocketConnTimeout ms for AcceptCallback to store a client; with the
+            // default that is 10 seconds.
+            if (connectDone.WaitOne((int)SocketConnTimeout,false) == false)
             {
                 if (m_wrksock != null)
                 {
-                    m_wrksock.Close();
+                    // Nulled before the close, so the callback that the close fires does nothing.
+                    Socket listener = m_wrksock;
                     m_wrksock = null;
+                    listener.Close();
                 }
                 return (false);
             }
@@ -353,7 +364,11 @@ namespace UTRSDKV1PC._internal.socketmodule
         void ConnectCallback(IAsyncResult ar)
         {
             // Set whether the connect succeeded or failed; EndConnect reads the outcome later.
-            connectDone.Set();
+            // A late callback of an earlier attempt, whose socket is no longer m_socket, does not.
+            if (ar.AsyncState == m_socket)
+            {
+                connectDone.Set();
+            }
         }
         //************************************************************************
         //　処理内容　
@@ -407,9 +422,15 @@ namespace UTRSDKV1PC._internal.socketmodule
                 lock (socketSyncObj)
                 {
                     connectDone.Reset();
-                    m_socket.Shutdown(SocketShutdown.Both); //通信不可にの設定することで、サーバ側にも通知が飛ばされ、切断された事を知らせられた
-                    m_socket.Close();
-                    m_socket = null;
+                    try
+                    {
+                        m_socket.Shutdown(SocketShutdown.Both); //通信不可にの設定することで、サーバ側にも通知が飛ばされ、切断された事を知らせられた
+                    }
+                    finally
+                    {
+                        m_socket.Close();
+                        m_socket = null;
+                    }
                 }
                 if (m_wrksock != null)
                 {
@@ -422,7 +443,8 @@ namespace UTRSDKV1PC._internal.socketmodule
             }
             catch
             {
-                // Any exception during shutdown or close is reported as false.
+                // Any exception during shutdown or close is reported as false; a failed shutdown
+                // still closes the socket.
                 return false;
             }
         }
@@ -521,7 +543,6 @@ namespace UTRSDKV1PC._internal.socketmodule
         /// </summary>
         private void chkReadBufferMethoad()
         {
-            chkReadBufferRunning = true;
             chkReadBufferThreadEnd.Reset();
             while (true)
             {
