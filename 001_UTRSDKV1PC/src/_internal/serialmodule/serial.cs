@@ -555,6 +555,8 @@ namespace UTRSDKV1PC._internal.serialmodule
             pHandle = (IntPtr)Win32API.INVALID_HANDLE_VALUE;
             chkReadBufferThread = new Thread(chkReadBufferMethoad);
             chkReadBufferThread.IsBackground = true;
+            // Set before the thread starts, so a Dispose that comes first still stops it.
+            chkReadBufferRunning = true;
             // スレッドを開始する
             chkReadBufferThread.Start();
         }
@@ -716,7 +718,8 @@ namespace UTRSDKV1PC._internal.serialmodule
         /// <summary>
         /// Close first asks the poll thread to stop reading and waits until it acknowledges, so the
         /// handle is never closed during a ReadFile. It blocks until that thread answers, so it
-        /// must not be called from a Received handler, which runs on that thread.
+        /// must not be called from a Received handler, which runs on that thread. Once Dispose has
+        /// stopped the thread there is nothing to wait for.
         /// </summary>
         public bool Close()
         {
@@ -724,7 +727,7 @@ namespace UTRSDKV1PC._internal.serialmodule
             {
                 try
                 {
-                    if (ExecCloseHandle == false)
+                    if (ExecCloseHandle == false && chkReadBufferRunning)
                     {
                         ExecCloseHandle = true;
                         CloseHandleEnd.WaitOne();
@@ -803,8 +806,8 @@ namespace UTRSDKV1PC._internal.serialmodule
                     uint readBufLen = 0;
 
                     //受信バイト数の取得
-                    uint readRealLen = 0;
-                    readRealLen = (uint)BytesToRead;
+                    int readRealLen = 0;
+                    readRealLen = BytesToRead;
 
                     if (readRealLen < 0)
                     {
@@ -819,7 +822,7 @@ namespace UTRSDKV1PC._internal.serialmodule
 
                     Byte[] buf = new Byte[readRealLen];
 
-                    if (Win32API.ReadFile(pHandle, ref buf[0], readRealLen, ref readBufLen, IntPtr.Zero) == 0)
+                    if (Win32API.ReadFile(pHandle, ref buf[0], (uint)readRealLen, ref readBufLen, IntPtr.Zero) == 0)
                     {
                         return null;
                     }
@@ -859,11 +862,11 @@ namespace UTRSDKV1PC._internal.serialmodule
         /// Poll loop. While the port is open it reads and raises Received about every millisecond,
         /// on this thread. When Close sets ExecCloseHandle, it stops reading and signals
         /// CloseHandleEnd once per request. CloseHandleEndFlag keeps the signal from repeating and
-        /// is cleared when reading resumes. While the port is closed it idles in 100 ms steps.
+        /// is cleared when reading resumes or the port is seen closed, so the next request is
+        /// answered too. While the port is closed it idles in 100 ms steps.
         /// </summary>
         private void chkReadBufferMethoad()
         {
-            chkReadBufferRunning = true;
             chkReadBufferThreadEnd.Reset();
             // The thread starts with no close request pending.
             ExecCloseHandle = false;
@@ -907,6 +910,7 @@ namespace UTRSDKV1PC._internal.serialmodule
                 }
                 else
                 {
+                    CloseHandleEndFlag = false;
                     Thread.Sleep(100);
                 }
             }
