@@ -334,8 +334,9 @@ namespace UTRSDKV1PC._internal
             if ((DateTime.Now - m_BeforeRespCmdTime).TotalMilliseconds > 2000)
             {
                 // A gap of more than 2000 ms since the previous receive event means the collected
-                // bytes are stale, so they are cleared.
+                // bytes are stale, so they are cleared and the next frame must start with STX.
                 m_readdata.Clear();
+                m_isSTXReading = false;
             }
             // This is updated on every event, so the limit applies to the gap between events.
             m_BeforeRespCmdTime = DateTime.Now;
