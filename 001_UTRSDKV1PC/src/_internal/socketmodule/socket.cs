@@ -332,7 +332,7 @@ namespace UTRSDKV1PC._internal.socketmodule
             connectDone.Reset();
 
             // クライアントから接続要求を受け付ける
-            IAsyncResult asyncResult = m_wrksock.BeginAccept(new AsyncCallback(AcceptCallback), m_wrksock);
+            m_wrksock.BeginAccept(new AsyncCallback(AcceptCallback), m_wrksock);
 
             // Waits at most SocketConnTimeout ms for AcceptCallback to store a client; with the
             // default that is 10 seconds.
