@@ -756,7 +756,7 @@ namespace UTRSDKV1PC
             int i = 0;
 
             // 固定フォーマットで設定ここから
-            bytarr.Add((byte)0x02);                 //STX
+            bytarr.Add(staticValue.STX);            //STX
             // RWID comes from SelectRW and is stamped into every frame built after that call.
             bytarr.Add(this.RWID);                  //RWID
             bytarr.Add((byte)cmdkind);              //CMDID
@@ -779,12 +779,12 @@ namespace UTRSDKV1PC
 
             // 固定フォーマットで設定ここまで
 
-            bytarr.Add((byte)0x03);                //ETX
+            bytarr.Add(staticValue.ETX);           //ETX
             // The checksum is the byte-wise sum modulo 256 from STX through ETX inclusive. It must
             // be computed before CR is appended, and it does not include itself.
             bytarr.Add(CalcCheckSum(bytarr.ToArray(), 0, bytarr.Count - 1)); //CS
 
-            bytarr.Add((byte)0x0D);                //CR
+            bytarr.Add(staticValue.CR);            //CR
 
 			//送信したコマンド文字列を通知
             if (UTRSendCmd != null)
@@ -941,7 +941,7 @@ namespace UTRSDKV1PC
 
 			}
 			// A UID must be exactly 8 bytes. The null message depends on the option type.
-			if (UID.Length != 8)
+			if (UID.Length != staticValue.UidLength)
 			{
 				throw new System.ArgumentOutOfRangeException("UID", "配列長が8ではありません。");
 

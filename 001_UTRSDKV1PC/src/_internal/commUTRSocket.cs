@@ -353,7 +353,7 @@ namespace UTRSDKV1PC._internal
                 if (!m_isSTXReading)
                 {
                     //STXが取得された場合
-                    if (readdt == 0x02)
+                    if (readdt == staticValue.STX)
                     {
                         //バッファのクリア
                         m_readdata.Clear();
@@ -377,13 +377,13 @@ namespace UTRSDKV1PC._internal
                         //データ長を取得する
                         m_DataLength = readdt;
                     }
-                    else if (m_readdata.Count == m_DataLength + 7)
+                    else if (m_readdata.Count == m_DataLength + staticValue.UTRCmdMinLength)
                     {
                         //最後から１バイト目 <CR>
-                        if (m_readdata[m_readdata.Count - 1] == 0x0d)
+                        if (m_readdata[m_readdata.Count - 1] == staticValue.CR)
                         {
                             //３バイト目<ETX>
-                            if (m_readdata[m_readdata.Count - 3] == 0x03)
+                            if (m_readdata[m_readdata.Count - 3] == staticValue.ETX)
                             {
                                 //SUMチェック
                                 byte calcsum = functionGroup.CalcCheckSum(m_readdata.ToArray(), 0, m_readdata.Count - 3);
@@ -426,7 +426,7 @@ namespace UTRSDKV1PC._internal
                             LocalParseReceivedData();
                         }
                     }
-                    else if (m_readdata.Count > m_DataLength + 7)
+                    else if (m_readdata.Count > m_DataLength + staticValue.UTRCmdMinLength)
                     {
                         //受信フラグより大きいものが取得された場合古いので捨てる。
                         m_isSTXReading = false;
@@ -469,7 +469,7 @@ namespace UTRSDKV1PC._internal
                 if (!m_isSTXReading)
                 {
                     //STXが取得された場合
-                    if (readdt == 0x02)
+                    if (readdt == staticValue.STX)
                     {
                         //バッファのクリア
                         m_readdata.Clear();
@@ -491,13 +491,13 @@ namespace UTRSDKV1PC._internal
                         //データ長を取得する
                         m_DataLength = readdt;
                     }
-                    else if (m_readdata.Count == m_DataLength + 7)
+                    else if (m_readdata.Count == m_DataLength + staticValue.UTRCmdMinLength)
                     {
                         //最後から１バイト目 <CR>
-                        if (m_readdata[m_readdata.Count - 1] == 0x0d)
+                        if (m_readdata[m_readdata.Count - 1] == staticValue.CR)
                         {
                             //３バイト目<ETX>
-                            if (m_readdata[m_readdata.Count - 3] == 0x03)
+                            if (m_readdata[m_readdata.Count - 3] == staticValue.ETX)
                             {
                                 //SUMチェック
                                 byte calcsum = functionGroup.CalcCheckSum(m_readdata.ToArray(), 0, m_readdata.Count - 3);
@@ -534,7 +534,7 @@ namespace UTRSDKV1PC._internal
                             LocalParseReceivedData();
                         }
                     }
-                    else if (m_readdata.Count > m_DataLength + 7)
+                    else if (m_readdata.Count > m_DataLength + staticValue.UTRCmdMinLength)
                     {
                         //受信フラグより大きいものが取得された場合古いので捨てる。
                         m_isSTXReading = false;
