@@ -1079,7 +1079,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x80);
+				parm.Add((byte)UTRDetailCmdKind.GetError);
 
 				Byte[] cmd = ConstructCmd(UTRCmdKind.GetParameter, parm.ToArray());
 				return (int)SendCommand(RFID_SendCommand.GetError, cmd);
@@ -1104,7 +1104,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x90);
+				parm.Add((byte)UTRDetailCmdKind.GetROMVersion);
 
 				Byte[] cmd = ConstructCmd(UTRCmdKind.GetParameter, parm.ToArray());
 
@@ -1133,7 +1133,7 @@ namespace UTRSDKV1PC
 			{
 				List<Byte> parm = new List<byte>();
 				Byte[] cmd;
-				parm.Add(0x90);
+				parm.Add((byte)UTRDetailCmdKind.GetCHIPVersion);
 				if (getserial == true)
 				{
 					// The second byte 0x01 asks for the serial number instead of the version text.
@@ -1178,7 +1178,7 @@ namespace UTRSDKV1PC
 				Byte[] cmd;
 
 				// The values are passed on exactly as given, without range checks.
-				parm.Add(0x57);
+				parm.Add((byte)UTRDetailCmdKind.CallLEDBuzzer);
 				parm.Add(portNo);
 				parm.Add((byte)mode);
 				parm.Add(setting);
@@ -1210,7 +1210,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x9D);
+				parm.Add((byte)UTRDetailCmdKind.Restart);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.SetParameter, parm.ToArray());
 
 				// The frame is sent without waiting, since the module restarts. The method returns
@@ -1323,7 +1323,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x6F);
+				parm.Add((byte)UTRDetailCmdKind.InitFLASH);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.SetParameter, parm.ToArray());
 
 				//送信したコマンドを保持
@@ -1352,7 +1352,7 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x44);
+				parm.Add((byte)UTRDetailCmdKind.UHF_CheckAntenna);
 				// Only the low 8 bits of antnum are sent.
 				parm.Add((byte)antnum);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
@@ -1388,7 +1388,7 @@ namespace UTRSDKV1PC
 			{
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x46);
+				parm.Add((byte)UTRDetailCmdKind.UHF_GetHandle);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
 
 				//送信したコマンドを保持
@@ -1413,7 +1413,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x00);
+				parm.Add((byte)UTRDetailCmdKind.GetActionMode);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.GetParameter, parm.ToArray());
 
 				return (int)SendCommand(RFID_SendCommand.GetActionMode, cmd);
@@ -1444,11 +1444,11 @@ namespace UTRSDKV1PC
 				if (writeFLASH == true)
 				{
 					// 0x10 also stores the mode in FLASH; 0x00 applies it without storing.
-					parm.Add(0x10);
+					parm.Add((byte)UTRDetailCmdKind.SetActionModeWithFLASH);
 				}
 				else
 				{
-					parm.Add(0x00);
+					parm.Add((byte)UTRDetailCmdKind.SetActionMode);
 				}
 
 				parm.Add((byte)mode);
@@ -1508,7 +1508,7 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x41);
+				parm.Add((byte)UTRDetailCmdKind.UHFGetInventoryParam);
 				parm.Add((byte)paramKind);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
 
@@ -1572,7 +1572,7 @@ namespace UTRSDKV1PC
 				int count = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x40);
+				parm.Add((byte)UTRDetailCmdKind.UHF_GetSelectParam);
 				parm.Add((byte)paramKind);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
 
@@ -1634,8 +1634,8 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x43);
-				parm.Add(0x00);
+				parm.Add((byte)UTRDetailCmdKind.UHF_GetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_AntennaParam);
 				parm.Add((byte)paramKind);
 
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
@@ -1692,8 +1692,8 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x43);
-				parm.Add(0x01);
+				parm.Add((byte)UTRDetailCmdKind.UHF_GetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_TxPowerParam);
 				parm.Add((byte)paramKind);
 
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
@@ -1739,8 +1739,8 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x43);
-				parm.Add(0x02);
+				parm.Add((byte)UTRDetailCmdKind.UHF_GetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_FrequencyParam);
 				parm.Add((byte)paramKind);
 
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
@@ -1790,8 +1790,8 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x43);
-				parm.Add(0x04);
+				parm.Add((byte)UTRDetailCmdKind.UHF_GetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_RFTAGComParam);
 				parm.Add((byte)paramKind);
 
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
@@ -1842,8 +1842,8 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x43);
-				parm.Add(0x05);
+				parm.Add((byte)UTRDetailCmdKind.UHF_GetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_EPCParam);
 				parm.Add((byte)paramKind);
 
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
@@ -1906,7 +1906,7 @@ namespace UTRSDKV1PC
 				int cnt = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x42);
+				parm.Add((byte)UTRDetailCmdKind.UHF_GetExpandSelectParam);
 				parm.Add((byte)paramKind);
 				parm.Add(0x07);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
@@ -2032,7 +2032,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara = 0;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x31);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetInventoryParam);
 				parm.Add((byte)paramKind);
 
 				settingPara = 0;
@@ -2124,7 +2124,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara = 0;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x30);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetSelectParam);
 				parm.Add((byte)paramKind);
 
 				settingPara = 0;
@@ -2230,7 +2230,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara = 0;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x32);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetExpandSelectParam);
 				parm.Add((byte)paramKind);
 				parm.Add(paramCount);
 
@@ -2318,8 +2318,8 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x33);
-				parm.Add(0x00);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_AntennaParam);
 				parm.Add((byte)paramKind);
 
 				byte setbyte = 0;
@@ -2374,8 +2374,8 @@ namespace UTRSDKV1PC
 				int ret = 0;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x33);
-				parm.Add(0x01);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_TxPowerParam);
 				parm.Add((byte)paramKind);
 
 				// Values are sent low byte first, mirroring the getter. Only bits 0–15 of each
@@ -2426,8 +2426,8 @@ namespace UTRSDKV1PC
 				byte setbyte, tmpbyte;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x33);
-				parm.Add(0x02);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_FrequencyParam);
 				parm.Add((byte)paramKind);
 
 				parm.Add((byte)FrequencyParamOpt.StartFrequencyChannel);
@@ -2506,8 +2506,8 @@ namespace UTRSDKV1PC
 				int settingpara;        //周波数スキャンモードに16進数で渡す処理
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x33);
-				parm.Add(0x04);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_RFTAGComParam);
 				parm.Add((byte)paramKind);
 
 				if (RFTAGComParamOpt.RSSIFilterFunc == true)
@@ -2575,8 +2575,8 @@ namespace UTRSDKV1PC
 				int settingpara;
 				List<Byte> parm = new List<byte>();
 
-				parm.Add(0x33);
-				parm.Add(0x05);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetParam);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_EPCParam);
 				parm.Add((byte)paramKind);
 
 				if (EPCParamOpt.EPCBuffering == true)
@@ -2650,8 +2650,8 @@ namespace UTRSDKV1PC
 			{
 				List<Byte> parm = new List<byte>();
 				// The fixed bytes 0x33, 0x03, 0x00 precede the 4 password bytes.
-				parm.Add(0x33);
-				parm.Add(0x03);
+				parm.Add((byte)UTRDetailCmdKind.UHF_SetAccessPassword);
+				parm.Add((byte)UTRDetailCmdKind2.UHF_SetAccessPasswordParam);
 				parm.Add(0x00);
 
 				if (password != null)
@@ -2729,7 +2729,7 @@ namespace UTRSDKV1PC
             try
             {
                 List<Byte> parm = new List<byte>();
-                parm.Add(0x10);
+                parm.Add((byte)UTRDetailCmdKind.UHF_InventoryCmd);
                 Byte[] cmd = this.ConstructCmd(UTRCmdKind.UHF, parm.ToArray());
 
                 // This method waits on its own instead of using SendCommand, pumping the message
@@ -2856,7 +2856,7 @@ namespace UTRSDKV1PC
             {
                 byte settingPara = 0;
                 List<Byte> parm = new List<byte>();
-                parm.Add(0x14);
+                parm.Add((byte)UTRDetailCmdKind.UHF_InventoryReadCmd);
 
                 settingPara = 0;
                 settingPara = (byte)(settingPara | (byte)membankOpt);
@@ -2963,7 +2963,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara = 0;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x15);
+				parm.Add((byte)UTRDetailCmdKind.UHF_Read);
 
 				settingPara = 0;
 				settingPara = (byte)(settingPara | (byte)membankOpt);
@@ -3016,7 +3016,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara = 0;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x16);
+				parm.Add((byte)UTRDetailCmdKind.UHF_Write);
 
 				settingPara = 0;
 				settingPara = (byte)(settingPara | (byte)membankOpt);
@@ -3093,7 +3093,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara = 0;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x1A);
+				parm.Add((byte)UTRDetailCmdKind.UHF_BlockWrite);
 
 				if (blockwriteuse == true)
 				{
@@ -3168,7 +3168,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara = 0;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x1B);
+				parm.Add((byte)UTRDetailCmdKind.UHF_BlockErase);
 
 				settingPara = 0;
 				settingPara = (byte)(settingPara | (byte)membankOpt);
@@ -3229,7 +3229,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara = 0;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x1D);
+				parm.Add((byte)UTRDetailCmdKind.UHF_BlockWrite2);
 
 				settingPara = 0;
 				settingPara = (byte)(settingPara | (byte)membankOpt);
@@ -3384,7 +3384,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x1E);
+				parm.Add((byte)UTRDetailCmdKind.UHF_Encode);
 
 				settingPara = 0;
 				if (blockwriteuse == true)
@@ -3732,7 +3732,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x18);
+				parm.Add((byte)UTRDetailCmdKind.UHF_Lock);
 
 				// Three bytes are built. The first holds the mask bits for TID, EPC, access and
 				// kill passwords. The second holds the EPC, access and kill actions plus the user
@@ -3862,7 +3862,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x17);
+				parm.Add((byte)UTRDetailCmdKind.UHF_Kill);
 
 				if (password != null)
 				{
@@ -3944,7 +3944,7 @@ namespace UTRSDKV1PC
 			{
 				byte settingPara;
 				List<Byte> parm = new List<byte>();
-				parm.Add(0xFF);
+				parm.Add((byte)UTRDetailCmdKind.UHF_ThroughCmd);
 
 				settingPara = 0;
 				// The command type occupies the low bits, and bits 3–7 are option flags.
@@ -4029,7 +4029,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0xB4);
+				parm.Add((byte)UTRDetailCmdKind.ReadFLASH);
 				parm.Add(address);
 
 				Byte[] cmd = ConstructCmd(UTRCmdKind.GetParameter, parm.ToArray());
@@ -4065,7 +4065,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0xB4);
+				parm.Add((byte)UTRDetailCmdKind.WriteFLASH);
 				parm.Add(address);
 				parm.Add(value);
 
@@ -4124,12 +4124,12 @@ namespace UTRSDKV1PC
 				switch (respcmd[2])
 				{
 					// NACK
-					case 0x31:
+					case (byte)UTRCmdKind.NACK:
 						Raise_event_NACK(respcmd);
 						break;
 
 					// ACK
-					case 0x30:
+					case (byte)UTRCmdKind.ACK:
 						// A zero-length ACK has no data byte to say which command it answers, so
 						// the pending command decides. Only SetActionMode and CallBuzzer are
 						// routed from this form.
@@ -4159,7 +4159,7 @@ namespace UTRSDKV1PC
 						{
 
 							// モジュール固有処理(共通)
-							case 0x00:	// DLE
+							case (byte)UTRDetailCmdKind.GetActionMode:	// DLE
 								if (m_Waiter.SendCmd == RFID_SendCommand.GetActionMode)
 								{
 									Raise_normal(respcmd, RFID_SendCommand.GetActionMode);
@@ -4170,19 +4170,19 @@ namespace UTRSDKV1PC
 								}
 								break;
 
-							case 0x80:	// エラー
+							case (byte)UTRDetailCmdKind.GetError:	// エラー
 								Raise_normal(respcmd, RFID_SendCommand.GetError);
 								break;
 
-							case 0x9E:	// 送信信号
+							case (byte)UTRDetailCmdKind.SetTransmitSignal:	// 送信信号
 								Raise_normal(respcmd, RFID_SendCommand.SetTransmitSignal);
 								break;
 
-							case 0x57:	// 内蔵LEDブザー制御
+							case (byte)UTRDetailCmdKind.CallLEDBuzzer:	// 内蔵LEDブザー制御
 								Raise_normal(respcmd, RFID_SendCommand.CallLEDBuzzer);
 								break;
 
-							case 0x90:	// ROMバージョン or ＣＨＩＰバージョン
+							case (byte)UTRDetailCmdKind.GetROMVersion:	// ROMバージョン or ＣＨＩＰバージョン
 								// ROM and CHIP version requests share the code 0x90, so only the
 								// pending command tells them apart. A reply with neither pending
 								// is reported as Other.
@@ -4200,7 +4200,7 @@ namespace UTRSDKV1PC
 								}
 								break;
 
-							case 0xB4:	// FLASHデータ
+							case (byte)UTRDetailCmdKind.ReadFLASH:	// FLASHデータ
 								if (m_Waiter.SendCmd == RFID_SendCommand.ReadFLASH)
 								{
 									Raise_event_ReadFLASH(respcmd);
@@ -4215,23 +4215,23 @@ namespace UTRSDKV1PC
 								}
 								break;
 
-							case 0x6F:	// 初期化
+							case (byte)UTRDetailCmdKind.InitFLASH:	// 初期化
 								Raise_normal(respcmd, RFID_SendCommand.InitFLASH);
 								break;
 
-							case 0x41:	// アンティコリジョン設定値
+							case (byte)UTRDetailCmdKind.UHFGetInventoryParam:	// アンティコリジョン設定値
 								Raise_event_InputDataCopy(respcmd, RFID_SendCommand.UHFGetInventoryParam);
 								break;
 
-							case 0x40:	// セレクト設定値
+							case (byte)UTRDetailCmdKind.UHF_GetSelectParam:	// セレクト設定値
 								Raise_event_InputDataCopy(respcmd, RFID_SendCommand.UHFGetSelectParam);
 								break;
 
-							case 0x42:	// セレクトエキスパンド設定値
+							case (byte)UTRDetailCmdKind.UHF_GetExpandSelectParam:	// セレクトエキスパンド設定値
 								Raise_event_InputDataCopy(respcmd, RFID_SendCommand.UHFGetExpandSelectParam);
 								break;
 
-							case 0x43:	// アンテナ. TXパワー,周波数. RF-TAG通信. ＥＰＣパラメータ
+							case (byte)UTRDetailCmdKind.UHF_GetParam:	// アンテナ. TXパワー,周波数. RF-TAG通信. ＥＰＣパラメータ
 								// Five getters share 0x43 and differ only in their second
 								// parameter byte, which is not looked at here. m_Waiter.SendCmd
 								// alone selects the buffer that receives the frame.
@@ -4261,58 +4261,58 @@ namespace UTRSDKV1PC
 								}
 								break;
 
-							case 0x10:	// Inventory
+							case (byte)UTRDetailCmdKind.UHF_InventoryCmd:	// Inventory
 								Raise_event_UHFInventoryCount(respcmd);
 								break;
 
-							case 0x14:	// Inventory+Read
+							case (byte)UTRDetailCmdKind.UHF_InventoryReadCmd:	// Inventory+Read
 								Raise_event_UHFInventoryReadCount(respcmd);
 								break;
 
-							case 0x15:	// Read
+							case (byte)UTRDetailCmdKind.UHF_Read:	// Read
 								Raise_event_UHFRead(respcmd);
 								break;
 
-							case 0x16:	// Write
+							case (byte)UTRDetailCmdKind.UHF_Write:	// Write
 								Raise_normal(respcmd, RFID_SendCommand.UHFWrite);
 								break;
 
-							case 0x17:	// Kill
+							case (byte)UTRDetailCmdKind.UHF_Kill:	// Kill
 								Raise_normal(respcmd, RFID_SendCommand.UHFKill);
 								break;
 
-							case 0x18:	// Lock
+							case (byte)UTRDetailCmdKind.UHF_Lock:	// Lock
 								Raise_normal(respcmd, RFID_SendCommand.UHFLock);
 								break;
 
-							case 0x1A:	// Blockwrite
+							case (byte)UTRDetailCmdKind.UHF_BlockWrite:	// Blockwrite
 								Raise_normal(respcmd, RFID_SendCommand.UHFBlockWrite);
 								break;
-							case 0x1D:   // Blockwrite2
+							case (byte)UTRDetailCmdKind.UHF_BlockWrite2:   // Blockwrite2
 								Raise_normal(respcmd, RFID_SendCommand.UHFBlockWrite2);
 								break;
 
-							case 0x1B:	// Blockerase
+							case (byte)UTRDetailCmdKind.UHF_BlockErase:	// Blockerase
 								Raise_normal(respcmd, RFID_SendCommand.UHFBlockErase);
 								break;
 
-							case 0x1E:	// Encode
+							case (byte)UTRDetailCmdKind.UHF_Encode:	// Encode
 								Raise_normal(respcmd, RFID_SendCommand.UHFEncode);
 								break;
 
-							case 0x31:	// アンティコリジョン
+							case (byte)UTRDetailCmdKind.UHF_SetInventoryParam:	// アンティコリジョン
 								Raise_normal(respcmd, RFID_SendCommand.UHFSetInventoryParam);
 								break;
 
-							case 0x30:	// セレクト
+							case (byte)UTRDetailCmdKind.UHF_SetSelectParam:	// セレクト
 								Raise_normal(respcmd, RFID_SendCommand.UHFSetSelectParam);
 								break;
 
-							case 0x32:	// セレクトエキスパンド
+							case (byte)UTRDetailCmdKind.UHF_SetExpandSelectParam:	// セレクトエキスパンド
 								Raise_normal(respcmd, RFID_SendCommand.UHFSetExpandSelectParam);
 								break;
 
-							case 0x33:	// アンテナ, TXパワー,周波数, RF-TAG通信, ＥＰＣパラメータ, アクセスパスワード
+							case (byte)UTRDetailCmdKind.UHF_SetParam:	// アンテナ, TXパワー,周波数, RF-TAG通信, ＥＰＣパラメータ, アクセスパスワード
 								// Six setters share 0x33, so the pending command alone decides
 								// which one this ACK completes.
 								if (m_Waiter.SendCmd == RFID_SendCommand.UHFSetAntennaParam)
@@ -4345,15 +4345,15 @@ namespace UTRSDKV1PC
 								}
 								break;
 
-							case 0x44:	// アンテナ接続確認
+							case (byte)UTRDetailCmdKind.UHF_CheckAntenna:	// アンテナ接続確認
 								Raise_normal(respcmd, RFID_SendCommand.UHFCheckAntenna);
 								break;
 
-							case 0xFF:	// スルー通信
+							case (byte)UTRDetailCmdKind.UHF_ThroughCmd:	// スルー通信
 								Raise_event_UHFThroughCmd(respcmd);
 								break;
 
-							case 0x46:	// ハンドル
+							case (byte)UTRDetailCmdKind.UHF_GetHandle:	// ハンドル
 								Raise_event_UHF_GetHandle(respcmd);
 								break;
 
@@ -4364,16 +4364,16 @@ namespace UTRSDKV1PC
 						break;
 
 					// Data
-					case 0x6C:
+					case (byte)UTRCmdKind.UHFAutoRead:
 						// 0x6C frames carry per-tag data during an inventory. Their handlers
 						// restart the wait timer but never release the waiter.
 						switch (respcmd[4])
 						{
-							case 0x09:	// Inventory
+							case (byte)UTRDetailCmdKind.UHF_Inventory:	// Inventory
 								Raise_event_UHFInventory(respcmd);
 								break;
 
-							case 0x0A:	// Inventory+Read
+							case (byte)UTRDetailCmdKind.UHF_InventoryRead:	// Inventory+Read
 								Raise_event_UHFInventoryRead(respcmd);
 								break;
 
@@ -4478,7 +4478,7 @@ namespace UTRSDKV1PC
 			if (this.m_Waiter.SendCmd == RFID_SendCommand.UHFInventoryCmd)
 			{
 				//受信したデータの種類を比較
-				if (respcmd[2] == 0x6C)
+				if (respcmd[2] == (byte)UTRCmdKind.UHFAutoRead)
 				{
 					eargs.SendCommand = RFID_SendCommand.UHFInventoryCmd;
 				}
@@ -4618,7 +4618,7 @@ namespace UTRSDKV1PC
 			if (this.m_Waiter.SendCmd == RFID_SendCommand.UHFInventoryReadCmd)
 			{
 				//受信したデータの種類を比較
-				if (respcmd[2] == 0x6C)
+				if (respcmd[2] == (byte)UTRCmdKind.UHFAutoRead)
 				{
 					eargs.SendCommand = RFID_SendCommand.UHFInventoryReadCmd;
 				}
@@ -5160,7 +5160,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				List<Byte> parm = new List<byte>();
-				parm.Add(0x9E);
+				parm.Add((byte)UTRDetailCmdKind.SetTransmitSignal);
 				parm.Add((byte)signal);
 				Byte[] cmd = ConstructCmd(UTRCmdKind.SetParameter, parm.ToArray());
 				return (int)SendCommand(RFID_SendCommand.SetTransmitSignal, cmd);
