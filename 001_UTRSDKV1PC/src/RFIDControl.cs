@@ -1522,11 +1522,11 @@ namespace UTRSDKV1PC
 
 				// Byte 7 packs Session (bits 0–1), Sel (2–3), TRext (4), M (5–6) and DR (7). This
 				// is the inverse of the second byte built by UHF_SetInventoryParam.
-				inventoryOpt.Session = (UHF_Session)(Byte)(m_GetInventoryParamRes[7] & 0x03);
-				inventoryOpt.Sel = (UHF_Sel)(Byte)((m_GetInventoryParamRes[7] >> 2) & 0x03);
-				inventoryOpt.TRext = (UHF_TRext)(Byte)((m_GetInventoryParamRes[7] >> 4) & 0x01);
-				inventoryOpt.M = (UHF_M)(Byte)((m_GetInventoryParamRes[7] >> 5) & 0x03);
-				inventoryOpt.DR = (UHF_DR)(Byte)((m_GetInventoryParamRes[7] >> 7) & 0x01);
+				inventoryOpt.Session = (UHF_Session)(m_GetInventoryParamRes[7] & 0x03);
+				inventoryOpt.Sel = (UHF_Sel)((m_GetInventoryParamRes[7] >> 2) & 0x03);
+				inventoryOpt.TRext = (UHF_TRext)((m_GetInventoryParamRes[7] >> 4) & 0x01);
+				inventoryOpt.M = (UHF_M)((m_GetInventoryParamRes[7] >> 5) & 0x03);
+				inventoryOpt.DR = (UHF_DR)((m_GetInventoryParamRes[7] >> 7) & 0x01);
 				// Q sits in bits 3–6 of byte 6, between flag bits 0–2 and the target bit 7.
 				inventoryOpt.Q = (byte)((m_GetInventoryParamRes[6] >> 3) & 0x0F);
 				// Byte 8 holds Qmin in the low nibble and Qmax in the high one. For example, 0xF2
@@ -1538,7 +1538,7 @@ namespace UTRSDKV1PC
 				inventoryOpt.UseAntiCollision = ((m_GetInventoryParamRes[6] >> 2) & 0x01) == 0x01 ? true : false;
 				inventoryOpt.InventoryTarget = ((m_GetInventoryParamRes[6] >> 7) & 0x01) == 0x00 ? UHF_InventoryTarget.InventoryA : UHF_InventoryTarget.InventoryB;
 
-				membankOpt = (UHF_MemBank)(Byte)(m_GetInventoryParamRes[9] & 0x03);
+				membankOpt = (UHF_MemBank)(m_GetInventoryParamRes[9] & 0x03);
 				tidRead = ((m_GetInventoryParamRes[9] >> 2) & 0x01) == 0x01 ? true : false;
 				// The start address is big-endian in bytes 10–13, so 00 00 01 02 gives 258.
 				startWordAddr = m_GetInventoryParamRes[13] + ((uint)m_GetInventoryParamRes[12] << 8) + ((uint)m_GetInventoryParamRes[11] << 16) + ((uint)m_GetInventoryParamRes[10] << 24);
@@ -1586,10 +1586,10 @@ namespace UTRSDKV1PC
 					return ret;
 				}
 
-				paramKind = (UHF_ParamKind)(Byte)(m_GetSelectParamRes[5] & 0x03);
-				selectOpt.MemBank = (UHF_MemBank)(Byte)(m_GetSelectParamRes[6] & 0x03);
-				selectOpt.Action = (UHF_Action)(Byte)((m_GetSelectParamRes[6] >> 2) & 0x07);
-				selectOpt.Target = (UHF_Target)(Byte)((m_GetSelectParamRes[6] >> 5) & 0x07);
+				paramKind = (UHF_ParamKind)(m_GetSelectParamRes[5] & 0x03);
+				selectOpt.MemBank = (UHF_MemBank)(m_GetSelectParamRes[6] & 0x03);
+				selectOpt.Action = (UHF_Action)((m_GetSelectParamRes[6] >> 2) & 0x07);
+				selectOpt.Target = (UHF_Target)((m_GetSelectParamRes[6] >> 5) & 0x07);
 				selectOpt.Truncate = (((m_GetSelectParamRes[7] >> 2) & 0x01) == 0x01 ? UHF_Truncate.Enable : UHF_Truncate.Disable);
 				selectOpt.startMaskAdd = m_GetSelectParamRes[11] + ((uint)m_GetSelectParamRes[10] << 8) + ((uint)m_GetSelectParamRes[9] << 16) + ((uint)m_GetSelectParamRes[8] << 24);
 				selectOpt.maskLength = m_GetSelectParamRes[12];
@@ -1650,7 +1650,7 @@ namespace UTRSDKV1PC
 
 				// Byte 7 holds the switching mode in bits 0–1 and the antenna ID output flag in
 				// bit 7. Byte 8 holds the enable flags for antennas 0–3 in bits 0–3.
-				antennaParamOpt.AntennaSwitching = (RFID_AntennaSwitching)((byte)(m_AntennaParamRes[7] & 0x03));
+				antennaParamOpt.AntennaSwitching = (RFID_AntennaSwitching)(m_AntennaParamRes[7] & 0x03);
 				if ((m_AntennaParamRes[7] & 0x80) != 0)
 				{
 					antennaParamOpt.AntennaIDOut = true;
@@ -1753,15 +1753,15 @@ namespace UTRSDKV1PC
 					return ret;
 				}
 
-				FrequencyParamOpt.StartFrequencyChannel = (RFID_FrequencyChannel)(Byte)(m_FrequencyParamRes[7]);
-				FrequencyParamOpt.NowFrequencyChannel = (RFID_FrequencyChannel)(Byte)(m_FrequencyParamRes[8]);
+				FrequencyParamOpt.StartFrequencyChannel = (RFID_FrequencyChannel)m_FrequencyParamRes[7];
+				FrequencyParamOpt.NowFrequencyChannel = (RFID_FrequencyChannel)m_FrequencyParamRes[8];
 				// The three channel sets share bytes 9–11. Kounai uses bits 0–5 of byte 9.
 				// Tokushou uses bits 6–7 of byte 9 and bits 0–4 of byte 10. Active uses bits 5–7
 				// of byte 10 and bits 0–1 of byte 11. Each enum value keeps its bits in those same
 				// positions.
-				FrequencyParamOpt.FrequencyUseChannelKounai = (RFID_FrequencyChannelKounai)(Byte)(m_FrequencyParamRes[9] & 0x3F);
-				FrequencyParamOpt.FrequencyUseChannelTokushou = (RFID_FrequencyChannelTokushou)(Byte)((m_FrequencyParamRes[10] & 0x1F) | (m_FrequencyParamRes[9] & 0xC0));
-				FrequencyParamOpt.FrequencyUseChannelActive = (RFID_FrequencyChannelActive)(Byte)((m_FrequencyParamRes[11] & 0x03) | (m_FrequencyParamRes[10] & 0xE0));
+				FrequencyParamOpt.FrequencyUseChannelKounai = (RFID_FrequencyChannelKounai)(m_FrequencyParamRes[9] & 0x3F);
+				FrequencyParamOpt.FrequencyUseChannelTokushou = (RFID_FrequencyChannelTokushou)((m_FrequencyParamRes[10] & 0x1F) | (m_FrequencyParamRes[9] & 0xC0));
+				FrequencyParamOpt.FrequencyUseChannelActive = (RFID_FrequencyChannelActive)((m_FrequencyParamRes[11] & 0x03) | (m_FrequencyParamRes[10] & 0xE0));
 
 				return 0;
 			}
@@ -1812,8 +1812,8 @@ namespace UTRSDKV1PC
 				RFTAGComParamOpt.FrequencyScanMode = (RFID_FrequencyScanMode)((m_RFTAGComParamRes[7] >> 2) & 0x03);
 				RFTAGComParamOpt.TargetABAutoChange = (((m_RFTAGComParamRes[7] >> 4) & 0x01) == 0x00 ? false : true);
 				RFTAGComParamOpt.RSSI = (sbyte)(m_RFTAGComParamRes[8]);
-				RFTAGComParamOpt.InventoryRetryCount = (int)(m_RFTAGComParamRes[9] & 0x0F);
-				RFTAGComParamOpt.ReadWriteRetryCount = (int)((m_RFTAGComParamRes[9] >> 4) & 0x0F);
+				RFTAGComParamOpt.InventoryRetryCount = m_RFTAGComParamRes[9] & 0x0F;
+				RFTAGComParamOpt.ReadWriteRetryCount = (m_RFTAGComParamRes[9] >> 4) & 0x0F;
 
 				return 0;
 			}
@@ -1937,9 +1937,9 @@ namespace UTRSDKV1PC
 					//オプション数分読み出し
 					if (i < cnt)
 					{
-						selectOpt[i].MemBank = (UHF_MemBank)(Byte)(m_GetExpandSelectParamRes[(i * 23) + 6] & 0x03);
-						selectOpt[i].Action = (UHF_Action)(Byte)((m_GetExpandSelectParamRes[(i * 23) + 6] >> 2) & 0x07);
-						selectOpt[i].Target = (UHF_Target)(Byte)((m_GetExpandSelectParamRes[(i * 23) + 6] >> 5) & 0x07);
+						selectOpt[i].MemBank = (UHF_MemBank)(m_GetExpandSelectParamRes[(i * 23) + 6] & 0x03);
+						selectOpt[i].Action = (UHF_Action)((m_GetExpandSelectParamRes[(i * 23) + 6] >> 2) & 0x07);
+						selectOpt[i].Target = (UHF_Target)((m_GetExpandSelectParamRes[(i * 23) + 6] >> 5) & 0x07);
 						selectOpt[i].Truncate = (((m_GetExpandSelectParamRes[(i * 23) + 7] >> 2) & 0x01) == 0x01 ? UHF_Truncate.Enable : UHF_Truncate.Disable);
 						selectOpt[i].startMaskAdd = m_GetExpandSelectParamRes[(i * 23) + 11] + ((uint)m_GetExpandSelectParamRes[(i * 23) + 10] << 8) + ((uint)m_GetExpandSelectParamRes[(i * 23) + 9] << 16) + ((uint)m_GetExpandSelectParamRes[(i * 23) + 8] << 24);
 						selectOpt[i].maskLength = m_GetExpandSelectParamRes[(i * 23) + 12];
@@ -2049,7 +2049,7 @@ namespace UTRSDKV1PC
 					settingPara = (byte)(settingPara | (byte)0x04);
 				}
 				// For example, select and anti-collision with Q 4 give 0x01 | 0x04 | 4<<3 = 0x25.
-				settingPara = (byte)(settingPara | (byte)((byte)inventoryOpt.Q << 3));
+				settingPara = (byte)(settingPara | (inventoryOpt.Q << 3));
 				if (inventoryOpt.InventoryTarget == UHF_InventoryTarget.InventoryB)
 				{
 					settingPara = (byte)(settingPara | (byte)0x80);
@@ -2065,8 +2065,8 @@ namespace UTRSDKV1PC
 				parm.Add(settingPara);
 
 				settingPara = 0;
-				settingPara = (byte)(settingPara | ((byte)inventoryOpt.Qmin));
-				settingPara = (byte)(settingPara | ((byte)inventoryOpt.Qmax << 4));
+				settingPara = (byte)(settingPara | inventoryOpt.Qmin);
+				settingPara = (byte)(settingPara | (inventoryOpt.Qmax << 4));
 				parm.Add(settingPara);
 
 				settingPara = 0;
@@ -2326,7 +2326,7 @@ namespace UTRSDKV1PC
 				setbyte = (byte)antennaParamOpt.AntennaSwitching;
 				if (antennaParamOpt.AntennaIDOut == true)
 				{
-					setbyte = (byte)(setbyte | (byte)(0x80));
+					setbyte = (byte)(setbyte | 0x80);
 				}
 				parm.Add(setbyte);
 
@@ -3097,11 +3097,11 @@ namespace UTRSDKV1PC
 
 				if (blockwriteuse == true)
 				{
-					parm.Add((byte)(0x01));
+					parm.Add(0x01);
 				}
 				else
 				{
-					parm.Add((byte)(0x00));
+					parm.Add(0x00);
 				}
 
 				settingPara = 0;
@@ -3515,7 +3515,7 @@ namespace UTRSDKV1PC
 				{
 					// The lock section is a length of 3 followed by the same three mask and action
 					// bytes that UHF_Lock builds. Keep both bit layouts identical.
-					parm.Add((byte)(3));
+					parm.Add(3);
 
 					settingPara = 0;
 					if (tidLockOpt.TID_PermaLock_Mask == true)

@@ -20,10 +20,10 @@ namespace UTRSDKV1PC
         {
             // Only bit 4 and bits 6-7 of the byte are read; all other bits are ignored, so any
             // byte value produces some option without throwing.
-            UseBuzzer = (RFID_UseBuzzer)(byte)((bdata >> 4) & 0x01);
+            UseBuzzer = (RFID_UseBuzzer)((bdata >> 4) & 0x01);
             // The two-bit field yields 0-3, so a byte whose value has no matching RFID_BaudRate
             // member still casts silently to an undefined enum value.
-            BaudRate = (RFID_BaudRate)(byte)((bdata >> 6) & 0x03);
+            BaudRate = (RFID_BaudRate)((bdata >> 6) & 0x03);
         }
 
         internal byte ToByte()
@@ -66,7 +66,7 @@ namespace UTRSDKV1PC
             // The mask buffer holds 16 bytes, enough for a 128-bit mask; maskLength counts bits,
             // not bytes.
             maskValue = new byte[16];
-            maskValue[0] = (byte)0x00;
+            maskValue[0] = 0x00;
 
         }
         internal byte[] ToByteArray()
@@ -121,7 +121,7 @@ namespace UTRSDKV1PC
             startMaskAdd = 0x00000000;
             maskLength = 0;
             maskValue = new byte[16];
-            maskValue[0] = (byte)0x00;
+            maskValue[0] = 0x00;
         }
         internal byte[] ToByteArray()
         {
