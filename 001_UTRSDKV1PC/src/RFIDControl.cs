@@ -4114,8 +4114,6 @@ namespace UTRSDKV1PC
 				return;
 			}
 
-			byte dataLength = respcmd[3];
-
 			// With no subscriber nothing below runs, so m_Waiter is never released and every
 			// command waiting in SendCommand ends in Timeout. ResponseRFID must be subscribed
 			// before commands are issued.
@@ -4468,8 +4466,6 @@ namespace UTRSDKV1PC
 			InputEventArgs eargs;
 			List<byte> data = new List<byte>();
 			int i = 0;
-
-			byte[] temp = new byte[2];
 
 			// オブジェクト生成
 			eargs = new InputEventArgs(respcmd);

@@ -454,11 +454,9 @@ namespace UTRSDKV1PC._internal
             }
 
             //応答が２秒以上帰ってこなかったらリセット
-            var spantime = DateTime.Now - m_BeforeRespCmdTime;
-
             // A gap of more than 2000 ms since the previous event means a half-collected frame is
             // stale, so it is dropped.
-            if (spantime.TotalMilliseconds > 2000)
+            if ((DateTime.Now - m_BeforeRespCmdTime).TotalMilliseconds > 2000)
             {
                 m_readdata.Clear();
                 m_isSTXReading = false;

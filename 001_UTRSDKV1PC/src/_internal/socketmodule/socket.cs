@@ -209,9 +209,7 @@ namespace UTRSDKV1PC._internal.socketmodule
                 }
                 IPEndPoint remoteEP = new IPEndPoint(remoteAddress, remotePort);
 
-                bool bRet = Connect(remoteEP);
-
-                return (bRet);
+                return (Connect(remoteEP));
             }
             catch (Exception e)
             {
@@ -296,8 +294,7 @@ namespace UTRSDKV1PC._internal.socketmodule
             {
                 // HOST名を取得して先頭のIPv4アドレスを使用(ソケットはIPv4)
                 IPEndPoint localEP = new IPEndPoint(Array.Find(Dns.GetHostEntry(Dns.GetHostName()).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork), tcpPortNo);
-                bool bRet = PassiveOpen(localEP);
-                return (bRet);
+                return (PassiveOpen(localEP));
             }
             catch (Exception e)
             {
