@@ -174,25 +174,25 @@ namespace UTRSDKV1PC
 
 				//ミリ秒で設定
 
-				uint m_ConnTimeout = 0;
+				uint connTimeout = 0;
 
 				//一度設定した値は100以上にする
 				if (value < 100)
 				{
-					m_ConnTimeout = 100;
+					connTimeout = 100;
 				}
 				else if (value > 65535)
 				{
-					m_ConnTimeout = 65535;
+					connTimeout = 65535;
 				}
 				else
 				{
-					m_ConnTimeout = value;
+					connTimeout = value;
 				}
 
 				// 送信(Write)タイムアウトはミリ秒で設定
-				Mobj_commUTRSerial.WriteTimeout = m_ConnTimeout;
-				Mobj_commUTRSerial.ReadTimeout = m_ConnTimeout;
+				Mobj_commUTRSerial.WriteTimeout = connTimeout;
+				Mobj_commUTRSerial.ReadTimeout = connTimeout;
 
 			}
 		}
@@ -315,23 +315,23 @@ namespace UTRSDKV1PC
 				if(IsOpen) { return ; }
 				// ミリ秒で設定
 
-				uint m_ConnTimeout = 0;
+				uint connTimeout = 0;
 
 				// 一度設定した値は100以上にする
 				if (value < 100)
 				{
-					m_ConnTimeout = 100;
+					connTimeout = 100;
 				}
 				else if (value > 65535)
 				{
-					m_ConnTimeout = 65535;
+					connTimeout = 65535;
 				}
 				else
 				{
-					m_ConnTimeout = value;
+					connTimeout = value;
 				}
 
-				Mobj_commUTRSocket.SocketConnTimeout = m_ConnTimeout;
+				Mobj_commUTRSocket.SocketConnTimeout = connTimeout;
 
 			}
 		}
@@ -352,23 +352,23 @@ namespace UTRSDKV1PC
 			{
 				// ミリ秒で設定
 
-				uint m_Timeout = 0;
+				uint cmdTimeout = 0;
 
 				//一度設定した値は100以上にする
 				if (value < 100)
 				{
-					m_Timeout = 100;
+					cmdTimeout = 100;
 				}
 				else if (value > 65535)
 				{
-					m_Timeout = 65535;
+					cmdTimeout = 65535;
 				}
 				else
 				{
-					m_Timeout = value;
+					cmdTimeout = value;
 				}
 
-				p_Timeout = m_Timeout;
+				p_Timeout = cmdTimeout;
 			}
 		}
 
@@ -1902,7 +1902,7 @@ namespace UTRSDKV1PC
 			try
 			{
 				int ret = 0;
-				int MaskLength = 0;
+				int maskStart = 0;
 				int cnt = 0;
 				List<Byte> parm = new List<byte>();
 
@@ -1956,7 +1956,7 @@ namespace UTRSDKV1PC
 					}
 
 					//conut位置算出
-					MaskLength = (i * 23) + 10 + 3;
+					maskStart = (i * 23) + 10 + 3;
 					// Entry i's mask starts at index i*23 + 13. Sixteen maskValue slots are
 					// written, zero beyond (maskLength + 7) / 8, so maskValue must hold at least
 					// 16 bytes.
@@ -1970,7 +1970,7 @@ namespace UTRSDKV1PC
 							}
 							if (j < (selectOpt[i].maskLength + 7) / 8)
 							{
-								selectOpt[i].maskValue[j] = m_GetExpandSelectParamRes[MaskLength + j];
+								selectOpt[i].maskValue[j] = m_GetExpandSelectParamRes[maskStart + j];
 							}
 							else
 							{
@@ -2708,23 +2708,23 @@ namespace UTRSDKV1PC
             }
 
             // This is the same 100–65535 clamp as Timeout, so the ushort casts below are lossless.
-            uint p_Timeout = 0;
+            uint cmdTimeout = 0;
 
             // 一度設定した値は100以上にする
             if (timeout < 100)
             {
-                p_Timeout = 100;
+                cmdTimeout = 100;
             }
             else if (timeout > 65535)
             {
-                p_Timeout = 65535;
+                cmdTimeout = 65535;
             }
             else
             {
-                p_Timeout = timeout;
+                cmdTimeout = timeout;
             }
 
-            timeout = p_Timeout;
+            timeout = cmdTimeout;
 
             try
             {
@@ -2829,7 +2829,7 @@ namespace UTRSDKV1PC
                 return -1;
             }
 
-            uint p_Timeout = 0;
+            uint cmdTimeout = 0;
 
             if (wordCount == 0 || wordCount > 32)
             {
@@ -2839,18 +2839,18 @@ namespace UTRSDKV1PC
             // 一度設定した値は100以上にする
             if (timeout < 100)
             {
-                p_Timeout = 100;
+                cmdTimeout = 100;
             }
             else if (timeout > 65535)
             {
-                p_Timeout = 65535;
+                cmdTimeout = 65535;
             }
             else
             {
-                p_Timeout = timeout;
+                cmdTimeout = timeout;
             }
 
-            timeout = p_Timeout;
+            timeout = cmdTimeout;
 
             try
             {
@@ -4539,7 +4539,7 @@ namespace UTRSDKV1PC
 			InputEventArgs eargs;
 			List<byte> PCbyte = new List<byte>();
 			List<byte> EPCbyte = new List<byte>();
-			byte[] temp = new byte[2];
+			byte[] rssiBytes = new byte[2];
 			int i = 0;
 
 			// オブジェクト生成
@@ -4563,12 +4563,12 @@ namespace UTRSDKV1PC
 			}
 
 			//ビッグエンディアンへ変換
-			temp[0] = respcmd[6];
+			rssiBytes[0] = respcmd[6];
 			// RSSI arrives high byte first, and BitConverter reads little-endian on the machines
 			// .NET Framework runs on, so the bytes are swapped. For example, 0xFF 0xC4 gives -60.
-			temp[1] = respcmd[5];
+			rssiBytes[1] = respcmd[5];
 
-			eargs.RSSI = BitConverter.ToInt16(temp, 0);
+			eargs.RSSI = BitConverter.ToInt16(rssiBytes, 0);
 
 			for (i = 3; i < 5; i++)
 			{
@@ -4702,11 +4702,11 @@ namespace UTRSDKV1PC
 				return;
 			}
 
-			byte[] temp = new byte[2];
+			byte[] rssiBytes = new byte[2];
 			//ビッグエンディアンへ変換
-			temp[0] = respcmd[6];
-			temp[1] = respcmd[5];
-			eargs.RSSI = BitConverter.ToInt16(temp, 0);
+			rssiBytes[0] = respcmd[6];
+			rssiBytes[1] = respcmd[5];
+			eargs.RSSI = BitConverter.ToInt16(rssiBytes, 0);
 
 			//PC+EPC、Read、TIDの長さを取得
 			PCbyteLength = respcmd[8];

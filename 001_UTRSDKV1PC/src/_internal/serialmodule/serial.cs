@@ -553,7 +553,7 @@ namespace UTRSDKV1PC._internal.serialmodule
         {
             //システム初期化
             pHandle = (IntPtr)Win32API.INVALID_HANDLE_VALUE;
-            chkReadBufferThread = new Thread(chkReadBufferMethoad);
+            chkReadBufferThread = new Thread(chkReadBufferMethod);
             chkReadBufferThread.IsBackground = true;
             // Set before the thread starts, so a Dispose that comes first still stops it.
             chkReadBufferRunning = true;
@@ -865,14 +865,14 @@ namespace UTRSDKV1PC._internal.serialmodule
         /// is cleared when reading resumes or the port is seen closed, so the next request is
         /// answered too. While the port is closed it idles in 100 ms steps.
         /// </summary>
-        private void chkReadBufferMethoad()
+        private void chkReadBufferMethod()
         {
             chkReadBufferThreadEnd.Reset();
             // The thread starts with no close request pending.
             ExecCloseHandle = false;
             CloseHandleEnd.Reset();
 
-            byte[] respStr;
+            byte[] respData;
             bool CloseHandleEndFlag = false;
             while (true)
             {
@@ -898,11 +898,11 @@ namespace UTRSDKV1PC._internal.serialmodule
                             CloseHandleEndFlag = false;
                         }
 
-                        respStr = Read();
-                        if (respStr != null)
+                        respData = Read();
+                        if (respData != null)
                         {
                             RespCmdEventArgs e = new RespCmdEventArgs();
-                            e.RespByteArray = respStr;
+                            e.RespByteArray = respData;
                             Received?.Invoke(this, e);
                         }
                         Thread.Sleep(1);

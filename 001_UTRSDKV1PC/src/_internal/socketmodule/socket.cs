@@ -123,7 +123,7 @@ namespace UTRSDKV1PC._internal.socketmodule
         {
             // The poll thread runs for the life of the object. As a background thread it does not
             // keep the process alive.
-            chkReadBufferThread = new Thread(chkReadBufferMethoad);
+            chkReadBufferThread = new Thread(chkReadBufferMethod);
             chkReadBufferThread.IsBackground = true;
             // Set before the thread starts, so a Dispose that comes first still stops it.
             chkReadBufferRunning = true;
@@ -538,7 +538,7 @@ namespace UTRSDKV1PC._internal.socketmodule
         /// millisecond; while not connected it idles in 100 ms steps. Handlers therefore run off
         /// the UI thread and must marshal to it before touching controls.
         /// </summary>
-        private void chkReadBufferMethoad()
+        private void chkReadBufferMethod()
         {
             chkReadBufferThreadEnd.Reset();
             while (true)
@@ -550,11 +550,11 @@ namespace UTRSDKV1PC._internal.socketmodule
                 }
                 if (Connected)
                 {
-                    byte[] respStr = Read();
-                    if (respStr != null)
+                    byte[] respData = Read();
+                    if (respData != null)
                     {
                         RespCmdEventArgs e = new RespCmdEventArgs();
-                        e.RespByteArray = respStr;
+                        e.RespByteArray = respData;
                         Received?.Invoke(this,e);
                     }
                     Thread.Sleep(1);
