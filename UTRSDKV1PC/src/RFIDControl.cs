@@ -2038,21 +2038,21 @@ namespace UTRSDKV1PC
 				settingPara = 0;
 				if (inventoryOpt.UseSelectCmd == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x01);
+					settingPara = (byte)(settingPara | 0x01);
 				}
 				if (inventoryOpt.UseQ_AutoResize == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x02);
+					settingPara = (byte)(settingPara | 0x02);
 				}
 				if (inventoryOpt.UseAntiCollision == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x04);
+					settingPara = (byte)(settingPara | 0x04);
 				}
 				// For example, select and anti-collision with Q 4 give 0x01 | 0x04 | 4<<3 = 0x25.
 				settingPara = (byte)(settingPara | (inventoryOpt.Q << 3));
 				if (inventoryOpt.InventoryTarget == UHF_InventoryTarget.InventoryB)
 				{
-					settingPara = (byte)(settingPara | (byte)0x80);
+					settingPara = (byte)(settingPara | 0x80);
 				}
 				parm.Add(settingPara);
 
@@ -2073,7 +2073,7 @@ namespace UTRSDKV1PC
 				settingPara = (byte)(settingPara | (byte)membankOpt);
 				if (tidRead == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x04);
+					settingPara = (byte)(settingPara | 0x04);
 				}
 				parm.Add(settingPara);
 
@@ -2137,7 +2137,7 @@ namespace UTRSDKV1PC
 
 				if (selectOpt.Truncate == UHF_Truncate.Enable)
 				{
-					settingPara = (byte)(settingPara | (byte)0x04);
+					settingPara = (byte)(settingPara | 0x04);
 				}
 				parm.Add(settingPara);
 
@@ -2246,7 +2246,7 @@ namespace UTRSDKV1PC
 
 					if (selectOpt[i].Truncate == UHF_Truncate.Enable)
 					{
-						settingPara = (byte)(settingPara | (byte)0x04);
+						settingPara = (byte)(settingPara | 0x04);
 					}
 					parm.Add(settingPara);
 
@@ -2862,7 +2862,7 @@ namespace UTRSDKV1PC
                 settingPara = (byte)(settingPara | (byte)membankOpt);
                 if (tidRead == true)
                 {
-                    settingPara = (byte)(settingPara | (byte)0x04);
+                    settingPara = (byte)(settingPara | 0x04);
                 }
                 parm.Add(settingPara);
 
@@ -3236,7 +3236,7 @@ namespace UTRSDKV1PC
 				if (writeContinue == false)
 				{
 					// Bit 2 set means the write does not continue, the inverse of writeContinue.
-					settingPara = (byte)(settingPara | (byte)0x04);
+					settingPara = (byte)(settingPara | 0x04);
 				}
 				parm.Add(settingPara);
 				// Only the low 16 bits of the address and the low byte of wordCount are sent.
@@ -3389,23 +3389,23 @@ namespace UTRSDKV1PC
 				settingPara = 0;
 				if (blockwriteuse == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x01);
+					settingPara = (byte)(settingPara | 0x01);
 				}
 				if (keeppassword == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x04);
+					settingPara = (byte)(settingPara | 0x04);
 				}
 				if (encodeOpt.Reserved_Rewrite == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x08);
+					settingPara = (byte)(settingPara | 0x08);
 				}
 				if (encodeOpt.EPC_Rewrite == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x10);
+					settingPara = (byte)(settingPara | 0x10);
 				}
 				if (encodeOpt.User_Rewrite == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x20);
+					settingPara = (byte)(settingPara | 0x20);
 				}
 				parm.Add(settingPara);
 
@@ -3520,89 +3520,89 @@ namespace UTRSDKV1PC
 					settingPara = 0;
 					if (tidLockOpt.TID_PermaLock_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x01);
+						settingPara = (byte)(settingPara | 0x01);
 					}
 					if (tidLockOpt.TID_PasswordWrite_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x02);
+						settingPara = (byte)(settingPara | 0x02);
 					}
 					if (epcLockOpt.EPC_PermaLock_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x04);
+						settingPara = (byte)(settingPara | 0x04);
 					}
 					if (epcLockOpt.EPC_PasswordWrite_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x08);
+						settingPara = (byte)(settingPara | 0x08);
 					}
 					if (accessLockOpt.AccessPwd_PermaLock_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x10);
+						settingPara = (byte)(settingPara | 0x10);
 					}
 					if (accessLockOpt.AccessPwd_PwdReadWrite_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x20);
+						settingPara = (byte)(settingPara | 0x20);
 					}
 					if (killLockOpt.KillPwd_PermaLock_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x40);
+						settingPara = (byte)(settingPara | 0x40);
 					}
 					if (killLockOpt.KillPwd_PwdReadWrite_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x80);
+						settingPara = (byte)(settingPara | 0x80);
 					}
 					parm.Add(settingPara);
 
 					settingPara = 0;
 					if (epcLockOpt.EPC_PermaLock_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x01);
+						settingPara = (byte)(settingPara | 0x01);
 					}
 					if (epcLockOpt.EPC_PasswordWrite_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x02);
+						settingPara = (byte)(settingPara | 0x02);
 					}
 					if (accessLockOpt.AccessPwd_PermaLock_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x04);
+						settingPara = (byte)(settingPara | 0x04);
 					}
 					if (accessLockOpt.AccessPwd_PwdReadWrite_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x08);
+						settingPara = (byte)(settingPara | 0x08);
 					}
 					if (killLockOpt.KillPwd_PermaLock_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x10);
+						settingPara = (byte)(settingPara | 0x10);
 					}
 					if (killLockOpt.KillPwd_PwdReadWrite_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x20);
+						settingPara = (byte)(settingPara | 0x20);
 					}
 					if (userLockOpt.User_PermaLock_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x40);
+						settingPara = (byte)(settingPara | 0x40);
 					}
 					if (userLockOpt.User_PasswordWrite_Mask == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x80);
+						settingPara = (byte)(settingPara | 0x80);
 					}
 					parm.Add(settingPara);
 
 					settingPara = 0;
 					if (userLockOpt.User_PermaLock_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x10);
+						settingPara = (byte)(settingPara | 0x10);
 					}
 					if (userLockOpt.User_PasswordWrite_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x20);
+						settingPara = (byte)(settingPara | 0x20);
 					}
 					if (tidLockOpt.TID_PermaLock_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x40);
+						settingPara = (byte)(settingPara | 0x40);
 					}
 					if (tidLockOpt.TID_PasswordWrite_Action == true)
 					{
-						settingPara = (byte)(settingPara | (byte)0x80);
+						settingPara = (byte)(settingPara | 0x80);
 					}
 					parm.Add(settingPara);
 				}
@@ -3740,89 +3740,89 @@ namespace UTRSDKV1PC
 				settingPara = 0;
 				if (tidLockOpt.TID_PermaLock_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x01);
+					settingPara = (byte)(settingPara | 0x01);
 				}
 				if (tidLockOpt.TID_PasswordWrite_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x02);
+					settingPara = (byte)(settingPara | 0x02);
 				}
 				if (epcLockOpt.EPC_PermaLock_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x04);
+					settingPara = (byte)(settingPara | 0x04);
 				}
 				if (epcLockOpt.EPC_PasswordWrite_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x08);
+					settingPara = (byte)(settingPara | 0x08);
 				}
 				if (accessLockOpt.AccessPwd_PermaLock_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x10);
+					settingPara = (byte)(settingPara | 0x10);
 				}
 				if (accessLockOpt.AccessPwd_PwdReadWrite_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x20);
+					settingPara = (byte)(settingPara | 0x20);
 				}
 				if (killLockOpt.KillPwd_PermaLock_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x40);
+					settingPara = (byte)(settingPara | 0x40);
 				}
 				if (killLockOpt.KillPwd_PwdReadWrite_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x80);
+					settingPara = (byte)(settingPara | 0x80);
 				}
 				parm.Add(settingPara);
 
 				settingPara = 0;
 				if (epcLockOpt.EPC_PermaLock_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x01);
+					settingPara = (byte)(settingPara | 0x01);
 				}
 				if (epcLockOpt.EPC_PasswordWrite_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x02);
+					settingPara = (byte)(settingPara | 0x02);
 				}
 				if (accessLockOpt.AccessPwd_PermaLock_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x04);
+					settingPara = (byte)(settingPara | 0x04);
 				}
 				if (accessLockOpt.AccessPwd_PwdReadWrite_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x08);
+					settingPara = (byte)(settingPara | 0x08);
 				}
 				if (killLockOpt.KillPwd_PermaLock_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x10);
+					settingPara = (byte)(settingPara | 0x10);
 				}
 				if (killLockOpt.KillPwd_PwdReadWrite_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x20);
+					settingPara = (byte)(settingPara | 0x20);
 				}
 				if (userLockOpt.User_PermaLock_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x40);
+					settingPara = (byte)(settingPara | 0x40);
 				}
 				if (userLockOpt.User_PasswordWrite_Mask == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x80);
+					settingPara = (byte)(settingPara | 0x80);
 				}
 				parm.Add(settingPara);
 
 				settingPara = 0;
 				if (userLockOpt.User_PermaLock_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x10);
+					settingPara = (byte)(settingPara | 0x10);
 				}
 				if (userLockOpt.User_PasswordWrite_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x20);
+					settingPara = (byte)(settingPara | 0x20);
 				}
 				if (tidLockOpt.TID_PermaLock_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x40);
+					settingPara = (byte)(settingPara | 0x40);
 				}
 				if (tidLockOpt.TID_PasswordWrite_Action == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x80);
+					settingPara = (byte)(settingPara | 0x80);
 				}
 				parm.Add(settingPara);
 
@@ -3951,23 +3951,23 @@ namespace UTRSDKV1PC
 				settingPara = (byte)(settingPara | (byte)option.ThroughCmdType);
 				if (option.RcvGainUp == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x08);
+					settingPara = (byte)(settingPara | 0x08);
 				}
 				if (option.NotAddHandleToTx == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x10);
+					settingPara = (byte)(settingPara | 0x10);
 				}
 				if (option.NotReturnCRCFromTag == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x20);
+					settingPara = (byte)(settingPara | 0x20);
 				}
 				if (option.NotCheckCRCFromTag == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x40);
+					settingPara = (byte)(settingPara | 0x40);
 				}
 				if (option.AddCRCToTx == true)
 				{
-					settingPara = (byte)(settingPara | (byte)0x80);
+					settingPara = (byte)(settingPara | 0x80);
 				}
 				parm.Add(settingPara);
 
