@@ -2778,7 +2778,7 @@ namespace UTRSDKV1PC
                         // timeout.
                         if (m_chkWaitTimerUHFInv.ChkWait(chkWaitTimer.TimerType.Wait, (ushort)timeout) == true)
                         {
-                            return 2;
+                            return (int)MethodResult.Timeout;
                         }
 
                         if (m_Waiter.ExitTimer == true)
@@ -2791,10 +2791,10 @@ namespace UTRSDKV1PC
                 //NACKを受信した時
                 if (this.m_Waiter.RecvCmd == UTRCmdKind.NACK)
                 {
-                    return 1;
+                    return (int)MethodResult.NACK;
                 }
 
-                return 0;
+                return (int)MethodResult.ACK;
             }
             catch (Exception ex)
             {
@@ -2917,7 +2917,7 @@ namespace UTRSDKV1PC
                         // As in UHF_InventoryCmd, expiry wins over an ACK seen in the same pass.
                         if (m_chkWaitTimerUHFInvRd.ChkWait(chkWaitTimer.TimerType.Wait, (ushort)timeout) == true)
                         {
-                            return 2;
+                            return (int)MethodResult.Timeout;
                         }
 
                         if (m_Waiter.ExitTimer == true)
@@ -2930,10 +2930,10 @@ namespace UTRSDKV1PC
                 //NACKを受信した時
                 if (this.m_Waiter.RecvCmd == UTRCmdKind.NACK)
                 {
-                    return 1;
+                    return (int)MethodResult.NACK;
                 }
 
-                return 0;
+                return (int)MethodResult.ACK;
             }
             catch (Exception ex)
             {
@@ -4037,7 +4037,7 @@ namespace UTRSDKV1PC
 				//送信したコマンドを保持
 				MethodResult ret = SendCommand(RFID_SendCommand.ReadFLASH, cmd);
 				// value is set only when the result is 0; otherwise it stays 0.
-				if ((int)ret == 0)
+				if (ret == MethodResult.ACK)
 				{
 					value = m_FLASHByte;
 				}
