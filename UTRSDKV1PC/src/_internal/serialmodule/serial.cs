@@ -650,9 +650,9 @@ namespace UTRSDKV1PC._internal.serialmodule
             // ボーレート
             pDCB.BaudRate = baudRate;
 
-            // Zero selects one fixed bit pattern; every other FlowControl value selects the same
+            // NONE selects one fixed bit pattern; every other FlowControl value selects the same
             // second pattern.
-            if ((byte)FlowControl == 0)
+            if (FlowControl == RFID_FlowControl.NONE)
             {
                 pDCB.fBitFields = 1;
             }
